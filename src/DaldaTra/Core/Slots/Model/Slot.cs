@@ -1,0 +1,7 @@
+namespace DaldaTra.Core.Slots.Model
+{
+    public class Slot
+    {
+        public bool IsQuickSlot { get; set; }
+    }
+}
