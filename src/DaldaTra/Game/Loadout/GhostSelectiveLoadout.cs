@@ -14,9 +14,9 @@ namespace DaldaTra.Game.Loadout
             var key = $"DaldaTraLoadout_{name}"; if (!p.m_customData.TryGetValue(key, out var raw)) return;
             try
             {
-                var l = PersonalLoadout.Deserialize(name, raw); if (l?.Items == null) return;
-                if (l.Items.Count == 0) { PersonalLoadoutGui.LoadLoadoutFullLegacy(name); return; }
-                SwapItems(p, name, key, raw, l.Items);
+                var loadout = PersonalLoadout.Deserialize(name, raw); if (loadout?.Items == null) return;
+                if (loadout.Items.Count == 0) { PersonalLoadoutGui.LoadLoadoutFullLegacy(name); return; }
+                SwapItems(p, name, key, raw, loadout.Items);
             }
             catch (Exception e)
             {
