@@ -93,11 +93,11 @@ namespace DaldaTra.Game.Loadout
             var displaced = new PersonalLoadout(name, remove).Serialize();
 
             var allBefore = new List<ItemDrop.ItemData>(inv.GetAllItems());
-            var gridRows = new Vector2i[allBefore.Count];
+            var positions = new Vector2i[allBefore.Count];
             var wasEquipped = new bool[allBefore.Count];
             for (int i = 0; i < allBefore.Count; i++)
             {
-                gridRows[i] = allBefore[i].m_gridPos;
+                positions[i] = allBefore[i].m_gridPos;
                 wasEquipped[i] = allBefore[i].m_equipped;
             }
 
@@ -129,7 +129,7 @@ namespace DaldaTra.Game.Loadout
             }
             finally
             {
-                if (!committed) Restore(player, inv, key, original, incoming, allBefore, gridRows, wasEquipped);
+                if (!committed) Restore(player, inv, key, original, incoming, allBefore, positions, wasEquipped);
                 if (player.m_visEquipment != null) player.m_visEquipment.UpdateVisuals();
             }
         }
