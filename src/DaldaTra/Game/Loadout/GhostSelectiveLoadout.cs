@@ -49,7 +49,7 @@ namespace DaldaTra.Game.Loadout
         {
             var name = item.m_shared.m_name;
             if (name == "$item_wishbone" || name == "$item_demister") return "special:" + name;
-            return "type:" + ((int)item.m_shared.m_itemType).ToString();
+            return "type:" + (int)item.m_shared.m_itemType;
         }
 
         private static void SwapItems(Player player, string name, string key, string original, List<ItemDrop.ItemData> incoming)
